@@ -113,5 +113,12 @@ namespace Security.Tests
             Assert.Null(FileSystem.RetrieveFile(In("missing")));
             Assert.Contains("FileNotFoundException", File.ReadAllText(In("err.txt"), Encoding.GetEncoding("GB2312")));
         }
+
+        [Fact]
+        public void DiskFreeSpaceIsCountedForAnExistingFolder()
+        {
+            Assert.InRange(FileSystem.GetDiskFreeSpace(dir), 1, new DriveInfo(dir).TotalSize);
+            Assert.Equal(-1, FileSystem.GetDiskFreeSpace(In("missing")));
+        }
     }
 }
