@@ -99,7 +99,35 @@ namespace com.lorrelor.pocketdisk
         /// <param name="strError">异常信息</param>
         private static void WriteErrorForXML(string strError)
         {
-            return;
+            FileStream fs = null;
+
+            try
+            {
+                fs = new FileStream(ErrorAccess.strOutPutFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Write);
+                System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                if (fs.Length > 0)
+                {
+                    doc.Load(fs);
+                }
+                else
+                {
+                    doc.AppendChild(doc.CreateElement("Errors"));
+                }
+                System.Xml.XmlElement error = doc.CreateElement("Error");
+                error.SetAttribute("Time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                error.InnerText = strError;
+                doc.DocumentElement.AppendChild(error);
+                fs.SetLength(0);
+                doc.Save(fs);
+                fs.Close();
+            }
+            catch
+            {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
+            }
         }
     }
 }
