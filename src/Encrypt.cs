@@ -52,7 +52,7 @@ namespace com.lorrelor.pocketdisk
             byte[] tbSmall;
             int nEncryptSize = 0;
 
-            if (bSourceByte.Length > nDESEncryptSize * 2)
+            if (bSourceByte.Length >= nDESEncryptSize * 2)
             {
                 tbSmall = new byte[nDESEncryptSize];
                 nEncryptSize = nDESEncryptSize;

@@ -41,6 +41,7 @@ namespace Security.Tests
 
         [Theory]
         [InlineData(204801)]
+        [InlineData(409600)]
         [InlineData(409601)]
         public void SizeBranchesKeepTheRestPlainAndRoundTrip(int length)
         {
