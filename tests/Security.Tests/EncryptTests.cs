@@ -9,14 +9,12 @@ using Xunit;
 
 namespace Security.Tests
 {
-    public class EncryptTests : IDisposable
+    public class EncryptTests : TempFolderTest
     {
-        private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        public void Dispose()
+        public override void Dispose()
         {
             new Encrypt().SetEncryptType(Encrypt.ENCRYPT_TYPE.DES);
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         private static byte[] RandomBytes(int length)

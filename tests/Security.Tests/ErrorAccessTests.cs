@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -8,15 +7,8 @@ using Xunit;
 
 namespace Security.Tests
 {
-    public class ErrorAccessTests : IDisposable
+    public class ErrorAccessTests : TempFolderTest
     {
-        private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        public void Dispose()
-        {
-            Directory.Delete(dir, true);
-        }
-
         [Fact]
         public void TxtEntryLandsInGb2312()
         {

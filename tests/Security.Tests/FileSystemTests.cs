@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Text;
 using com.lorrelor.pocketdisk;
@@ -6,15 +5,8 @@ using Xunit;
 
 namespace Security.Tests
 {
-    public class FileSystemTests : IDisposable
+    public class FileSystemTests : TempFolderTest
     {
-        private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        public void Dispose()
-        {
-            Directory.Delete(dir, true);
-        }
-
         private string In(params string[] names)
         {
             return Path.Combine(dir, Path.Combine(names));
