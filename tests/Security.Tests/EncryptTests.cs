@@ -45,7 +45,7 @@ namespace Security.Tests
         {
             byte[] data = RandomBytes(length);
             byte[] enc = Encrypt.EncryptArray(data, "secret12");
-            // up to 400 KiB the first 200 KiB are encrypted; past it, the even bytes of the first 400 KiB
+            // below 400 KiB the bytes past the first 200 KiB stay plain; from 400 KiB on, the odd bytes and those past 400 KiB
             var plain = length < 409600 ? data.Skip(204800) : data.Where((b, i) => i % 2 == 1 || i >= 409600);
             Assert.Equal(plain, enc.Skip(6 + 204800));
             Assert.Equal(data, Encrypt.DecryptArray(enc, "secret12"));
