@@ -536,7 +536,7 @@ namespace com.lorrelor.pocketdisk
             }
             for (j = 0; j < 8; j++)
             {
-                num3 = tempByte4[j];
+                num3 = (byte)tempByte4[j];
                 tempByte2[8 * j] = (sbyte)(((num3 / 0x80) % 2));
                 tempByte2[8 * j + 1] = (sbyte)(((num3 / 0x40) % 2));
                 tempByte2[8 * j + 2] = (sbyte)(((num3 / 0x20) % 2));

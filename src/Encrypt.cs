@@ -526,7 +526,17 @@ namespace com.lorrelor.pocketdisk
             fsSource.Read(bFirst, 0, bFirst.Length);
 
             // convert it to byte
-            byte[] bFCF = DecryptArray(bFirst, sKey);
+            byte[] bFCF;
+            try
+            {
+                bFCF = DecryptArray(bFirst, sKey);
+            }
+            catch
+            {
+                fsTarget.Close();
+                fsSource.Close();
+                throw;
+            }
 
             fsTarget.Write(bFCF, 0, bFCF.Length);
 

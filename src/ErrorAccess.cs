@@ -26,7 +26,7 @@ namespace com.lorrelor.pocketdisk
         {
             ErrorAccess.strOutPutFile = strPathFile;
             int i = strPathFile.LastIndexOf("\\");
-            string strPath = strPathFile.Substring(0, i);
+            string strPath = i < 0 ? "." : strPathFile.Substring(0, i);
 
             if (!FileSystem.IsDirectoryExist(strPath))
             {

@@ -82,7 +82,7 @@ public class FileSystem
 			{
 				desFilePath = desFilePath + Path.DirectorySeparatorChar;
 			}
-			string srcFilePath = Path.GetDirectoryName(srcFilePathAndName);
+			string srcFilePath = Path.GetDirectoryName(Path.GetFullPath(srcFilePathAndName));
 			string filename = Path.GetFileName(srcFilePathAndName);
 			// The file name is passed as a search pattern, so wildcards in it copy every matching
 			// file from the source folder; a plain name matches only itself.
@@ -297,6 +297,7 @@ public class FileSystem
 	/// </summary>
 	public static byte[]  GetStreamFromFile(string strPathAndFile)
 	{
+		FileStream lFileStream = null;
 		try
 		{
 			if(!FileSystem.IsFileExist(strPathAndFile))
@@ -304,7 +305,7 @@ public class FileSystem
 				strError = "source file not exist";
 				return null;
 			}
-			FileStream lFileStream = new FileStream(strPathAndFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+			lFileStream = new FileStream(strPathAndFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 			// The whole file is held in one array, so files larger than the array size limit fail
 			// into the catch block.
 			byte[] lBuffer = new byte[lFileStream.Length];
@@ -316,6 +317,10 @@ public class FileSystem
 		}
 		catch(Exception e)
 		{
+			if(lFileStream!=null)
+			{
+				lFileStream.Close();
+			}
 			strError = e.ToString();
 			return null;
 		}	
@@ -478,11 +483,12 @@ public class FileSystem
 	/// </summary>
 	public static byte[] RetrieveFile(string filePathAndName)
 	{
+		FileStream reads = null;
 		try
 		{
 			// Unlike GetStreamFromFile, a missing file is not checked first, so it reaches the
 			// catch block and is also written to the error log.
-			FileStream reads = new FileStream(filePathAndName,FileMode.Open,FileAccess.Read, FileShare.Read);
+			reads = new FileStream(filePathAndName,FileMode.Open,FileAccess.Read, FileShare.Read);
 			byte[] file = new byte[reads.Length];
 			reads.Read(file,0,(int)reads.Length);
 			reads.Close();
@@ -490,6 +496,10 @@ public class FileSystem
 		}
 		catch(Exception e)
 		{
+			if(reads!=null)
+			{
+				reads.Close();
+			}
 			strError = e.ToString();
 			ErrorAccess.WriteError(strError);
 			return null;
@@ -506,7 +516,7 @@ public class FileSystem
 			{
 				// The folder part of the path is created, since the check above tests the full
 				// path as a folder.
-				Directory.CreateDirectory(Path.GetDirectoryName(filePathAndName));
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filePathAndName)));
 			}
 			// Null or empty data writes nothing and still returns true, leaving any existing file
 			// untouched.

@@ -107,7 +107,7 @@ namespace com.lorrelor.pocketdisk
 			subValue=String.Empty;
 			try
 			{
-				rKeySub=RegKey.OpenSubKey(REG_CALTETIX,true);
+				rKeySub=RegKey.OpenSubKey(REG_CALTETIX);
 				if(rKeySub!=null)
 				{
 					// A missing value name makes GetValue return null, so ToString throws and the
@@ -128,13 +128,14 @@ namespace com.lorrelor.pocketdisk
 		}
 
 		/// <summary>
-		/// Always returns true; failures only show through GetErrorInfo, and subValue then holds an
-		/// empty string.
+		/// Returns false when the branch cannot be read or written; the error shows through
+		/// GetErrorInfo, and subValue then holds the default.
 		/// </summary>
 		public static bool GetRegisterValue(string subKey,string defaultSubValue,out string subValue)
 		{
+			bool rt = true;
 			RegistryKey rKeySub=null;
-			string rv="";
+			string rv=defaultSubValue;
 			try
 			{
 				rKeySub=RegKey.OpenSubKey(REG_CALTETIX,true);
@@ -159,13 +160,14 @@ namespace com.lorrelor.pocketdisk
 			catch(Exception e)
 			{
 				strErrorInfo="读取注册表失败:"+REG_CALTETIX+e.ToString();
+				rt=false;
 			}
 			subValue = rv;
 			if(rKeySub!=null)
 			{
 				rKeySub.Close();
 			}
-		return true;
+		return rt;
 		}
 
 

@@ -35,6 +35,9 @@ namespace Security.Tests
             byte[] withFileKey = Encrypt.EncryptArray(data, "");
             Assert.Equal(Encrypt.EncryptArray(data, "FILE_KEY"), withFileKey);
             Assert.Equal(data, Encrypt.DecryptArray(withFileKey, null));
+
+            // a key with characters past ASCII
+            Assert.Equal(data, Encrypt.DecryptArray(Encrypt.EncryptArray(data, "schlüssel"), "schlüssel"));
         }
 
         [Theory]

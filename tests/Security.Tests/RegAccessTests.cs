@@ -44,6 +44,16 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void DefaultFormFailsWithTheDefaultWhenTheBranchCannotOpen()
+        {
+            string value;
+            // a branch name past the registry's 255 characters cannot be opened
+            RegAccess.SetRegisterLocation(RegAccess.REG_LOCATION.CurrentUser, new string('x', 300));
+            Assert.False(RegAccess.GetRegisterValue("Name", "fallback", out value));
+            Assert.Equal("fallback", value);
+        }
+
+        [Fact]
         public void MissingValueInPlainFormFails()
         {
             string value;
