@@ -235,20 +235,20 @@ namespace com.lorrelor.pocketdisk
                 int num6 = 0;
                 while (num6 < 8)
                 {
-                    tempOriginCode[num6 * 8] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 128) / 128);
-                    tempOriginCode[num6 * 8 + 1] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 64) / 64);
-                    tempOriginCode[num6 * 8 + 2] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 32) / 32);
-                    tempOriginCode[num6 * 8 + 3] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 16) / 16);
-                    tempOriginCode[num6 * 8 + 4] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 8) / 8);
-                    tempOriginCode[num6 * 8 + 5] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 4) / 4);
-                    tempOriginCode[num6 * 8 + 6] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 2) / 2);
-                    tempOriginCode[num6 * 8 + 7] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 1) / 1);
+                    tempOriginCode[num6 * 8] = (sbyte)((tempExpandOriginCode[num5 + num6] & 128) / 128);
+                    tempOriginCode[num6 * 8 + 1] = (sbyte)((tempExpandOriginCode[num5 + num6] & 64) / 64);
+                    tempOriginCode[num6 * 8 + 2] = (sbyte)((tempExpandOriginCode[num5 + num6] & 32) / 32);
+                    tempOriginCode[num6 * 8 + 3] = (sbyte)((tempExpandOriginCode[num5 + num6] & 16) / 16);
+                    tempOriginCode[num6 * 8 + 4] = (sbyte)((tempExpandOriginCode[num5 + num6] & 8) / 8);
+                    tempOriginCode[num6 * 8 + 5] = (sbyte)((tempExpandOriginCode[num5 + num6] & 4) / 4);
+                    tempOriginCode[num6 * 8 + 6] = (sbyte)((tempExpandOriginCode[num5 + num6] & 2) / 2);
+                    tempOriginCode[num6 * 8 + 7] = (sbyte)((tempExpandOriginCode[num5 + num6] & 1) / 1);
                     num6++;
                 }
                 num6 = 0;
                 while (num6 < 64)
                 {
-                    t1OriginCode[num6] = tempOriginCode[(int)this.IP[num6]];
+                    t1OriginCode[num6] = tempOriginCode[this.IP[num6]];
                     num6++;
                 }
                 num6 = 0;
@@ -264,7 +264,7 @@ namespace com.lorrelor.pocketdisk
                     num6 = 0;
                     while (num6 < 48)
                     {
-                        tempByte6[num6] = R[num7 - 1][(int)this.E[num6]];
+                        tempByte6[num6] = R[num7 - 1][this.E[num6]];
                         tempByte6[num6] ^= tempByteKey[17 - num7][num6];
                         num6++;
                     }
@@ -281,27 +281,27 @@ namespace com.lorrelor.pocketdisk
                         tempByte10[8][num6] = tempByte6[num6 + 42];
                         num6++;
                     }
-                    tempByte9[0] = this.S1[(int)((long)tempByte10[1][5] + (long)tempByte10[1][0] * 2) % 4][(int)(tempByte10[1][4] + tempByte10[1][3] * 2 + tempByte10[1][2] * 4 + tempByte10[1][1] * 8)];
-                    tempByte9[1] = this.S2[(int)((long)tempByte10[2][5] + (long)tempByte10[2][0] * 2) % 4][(int)(tempByte10[2][4] + tempByte10[2][3] * 2 + tempByte10[2][2] * 4 + tempByte10[2][1] * 8)];
-                    tempByte9[2] = this.S3[(int)((long)tempByte10[3][5] + (long)tempByte10[3][0] * 2) % 4][(int)(tempByte10[3][4] + tempByte10[3][3] * 2 + tempByte10[3][2] * 4 + tempByte10[3][1] * 8)];
-                    tempByte9[3] = this.S4[(int)((long)tempByte10[4][5] + (long)tempByte10[4][0] * 2) % 4][(int)(tempByte10[4][4] + tempByte10[4][3] * 2 + tempByte10[4][2] * 4 + tempByte10[4][1] * 8)];
-                    tempByte9[4] = this.S5[(int)((long)tempByte10[5][5] + (long)tempByte10[5][0] * 2) % 4][(int)(tempByte10[5][4] + tempByte10[5][3] * 2 + tempByte10[5][2] * 4 + tempByte10[5][1] * 8)];
-                    tempByte9[5] = this.S6[(int)((long)tempByte10[6][5] + (long)tempByte10[6][0] * 2) % 4][(int)(tempByte10[6][4] + tempByte10[6][3] * 2 + tempByte10[6][2] * 4 + tempByte10[6][1] * 8)];
-                    tempByte9[6] = this.S7[(int)((long)tempByte10[7][5] + (long)tempByte10[7][0] * 2) % 4][(int)(tempByte10[7][4] + tempByte10[7][3] * 2 + tempByte10[7][2] * 4 + tempByte10[7][1] * 8)];
-                    tempByte9[7] = this.S8[(int)((long)tempByte10[8][5] + (long)tempByte10[8][0] * 2) % 4][(int)(tempByte10[8][4] + tempByte10[8][3] * 2 + tempByte10[8][2] * 4 + tempByte10[8][1] * 8)];
+                    tempByte9[0] = this.S1[(tempByte10[1][5] + tempByte10[1][0] * 2) % 4][tempByte10[1][4] + tempByte10[1][3] * 2 + tempByte10[1][2] * 4 + tempByte10[1][1] * 8];
+                    tempByte9[1] = this.S2[(tempByte10[2][5] + tempByte10[2][0] * 2) % 4][tempByte10[2][4] + tempByte10[2][3] * 2 + tempByte10[2][2] * 4 + tempByte10[2][1] * 8];
+                    tempByte9[2] = this.S3[(tempByte10[3][5] + tempByte10[3][0] * 2) % 4][tempByte10[3][4] + tempByte10[3][3] * 2 + tempByte10[3][2] * 4 + tempByte10[3][1] * 8];
+                    tempByte9[3] = this.S4[(tempByte10[4][5] + tempByte10[4][0] * 2) % 4][tempByte10[4][4] + tempByte10[4][3] * 2 + tempByte10[4][2] * 4 + tempByte10[4][1] * 8];
+                    tempByte9[4] = this.S5[(tempByte10[5][5] + tempByte10[5][0] * 2) % 4][tempByte10[5][4] + tempByte10[5][3] * 2 + tempByte10[5][2] * 4 + tempByte10[5][1] * 8];
+                    tempByte9[5] = this.S6[(tempByte10[6][5] + tempByte10[6][0] * 2) % 4][tempByte10[6][4] + tempByte10[6][3] * 2 + tempByte10[6][2] * 4 + tempByte10[6][1] * 8];
+                    tempByte9[6] = this.S7[(tempByte10[7][5] + tempByte10[7][0] * 2) % 4][tempByte10[7][4] + tempByte10[7][3] * 2 + tempByte10[7][2] * 4 + tempByte10[7][1] * 8];
+                    tempByte9[7] = this.S8[(tempByte10[8][5] + tempByte10[8][0] * 2) % 4][tempByte10[8][4] + tempByte10[8][3] * 2 + tempByte10[8][2] * 4 + tempByte10[8][1] * 8];
                     num6 = 0;
                     while (num6 < 8)
                     {
-                        tempByte8[num6 * 4] = (sbyte)(((int)tempByte9[num6] / 8) % 2);
-                        tempByte8[num6 * 4 + 1] = (sbyte)(((int)tempByte9[num6] / 4) % 2);
-                        tempByte8[num6 * 4 + 2] = (sbyte)(((int)tempByte9[num6] / 2) % 2);
-                        tempByte8[num6 * 4 + 3] = (sbyte)(((int)tempByte9[num6] / 1) % 2);
+                        tempByte8[num6 * 4] = (sbyte)((tempByte9[num6] / 8) % 2);
+                        tempByte8[num6 * 4 + 1] = (sbyte)((tempByte9[num6] / 4) % 2);
+                        tempByte8[num6 * 4 + 2] = (sbyte)((tempByte9[num6] / 2) % 2);
+                        tempByte8[num6 * 4 + 3] = (sbyte)((tempByte9[num6] / 1) % 2);
                         num6++;
                     }
                     num6 = 0;
                     while (num6 < 32)
                     {
-                        tempByte7[num6] = tempByte8[(int)this.P[num6]];
+                        tempByte7[num6] = tempByte8[this.P[num6]];
                         R[num7][num6] = (sbyte)(L[num7 - 1][num6] ^ tempByte7[num6]);
                         L[num7][num6] = R[num7 - 1][num6];
                         num6++;
@@ -318,19 +318,19 @@ namespace com.lorrelor.pocketdisk
                 num6 = 0;
                 while (num6 < 64)
                 {
-                    t1OriginCode[num6] = tempOriginCode[(int)this.IP_1[num6]];
+                    t1OriginCode[num6] = tempOriginCode[this.IP_1[num6]];
                     num6++;
                 }
                 for (num6 = 0; num6 < 8; num6++)
                 {
                     umax6[num5 + num6] = (sbyte)(t1OriginCode[num6 * 8] * 128);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 1] * 64);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 2] * 32);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 3] * 16);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 4] * 8);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 5] * 4);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 6] * 2);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 7]);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 1] * 64);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 2] * 32);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 3] * 16);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 4] * 8);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 5] * 4);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 6] * 2);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 7]);
                 }
                 num5 += 8;
             }
@@ -382,20 +382,20 @@ namespace com.lorrelor.pocketdisk
                 int num6 = 0;
                 while (num6 < 8)
                 {
-                    tempOriginCode[num6 * 8] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 128) / 128);
-                    tempOriginCode[num6 * 8 + 1] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 64) / 64);
-                    tempOriginCode[num6 * 8 + 2] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 32) / 32);
-                    tempOriginCode[num6 * 8 + 3] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 16) / 16);
-                    tempOriginCode[num6 * 8 + 4] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 8) / 8);
-                    tempOriginCode[num6 * 8 + 5] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 4) / 4);
-                    tempOriginCode[num6 * 8 + 6] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 2) / 2);
-                    tempOriginCode[num6 * 8 + 7] = (sbyte)((int)(tempExpandOriginCode[num5 + num6] & 1) / 1);
+                    tempOriginCode[num6 * 8] = (sbyte)((tempExpandOriginCode[num5 + num6] & 128) / 128);
+                    tempOriginCode[num6 * 8 + 1] = (sbyte)((tempExpandOriginCode[num5 + num6] & 64) / 64);
+                    tempOriginCode[num6 * 8 + 2] = (sbyte)((tempExpandOriginCode[num5 + num6] & 32) / 32);
+                    tempOriginCode[num6 * 8 + 3] = (sbyte)((tempExpandOriginCode[num5 + num6] & 16) / 16);
+                    tempOriginCode[num6 * 8 + 4] = (sbyte)((tempExpandOriginCode[num5 + num6] & 8) / 8);
+                    tempOriginCode[num6 * 8 + 5] = (sbyte)((tempExpandOriginCode[num5 + num6] & 4) / 4);
+                    tempOriginCode[num6 * 8 + 6] = (sbyte)((tempExpandOriginCode[num5 + num6] & 2) / 2);
+                    tempOriginCode[num6 * 8 + 7] = (sbyte)((tempExpandOriginCode[num5 + num6] & 1) / 1);
                     num6++;
                 }
                 num6 = 0;
                 while (num6 < 64)
                 {
-                    t1OriginCode[num6] = tempOriginCode[(int)this.IP[num6]];
+                    t1OriginCode[num6] = tempOriginCode[this.IP[num6]];
                     num6++;
                 }
                 num6 = 0;
@@ -411,7 +411,7 @@ namespace com.lorrelor.pocketdisk
                     num6 = 0;
                     while (num6 < 48)
                     {
-                        tempByte6[num6] = R[num7 - 1][(int)this.E[num6]];
+                        tempByte6[num6] = R[num7 - 1][this.E[num6]];
                         tempByte6[num6] ^= tempByteKey[num7][num6];
                         num6++;
                     }
@@ -428,27 +428,27 @@ namespace com.lorrelor.pocketdisk
                         tempByte10[8][num6] = tempByte6[num6 + 42];
                         num6++;
                     }
-                    tempByte9[0] = this.S1[(int)((long)tempByte10[1][5] + (long)tempByte10[1][0] * 2) % 4][(int)(tempByte10[1][4] + tempByte10[1][3] * 2 + tempByte10[1][2] * 4 + tempByte10[1][1] * 8)];
-                    tempByte9[1] = this.S2[(int)((long)tempByte10[2][5] + (long)tempByte10[2][0] * 2) % 4][(int)(tempByte10[2][4] + tempByte10[2][3] * 2 + tempByte10[2][2] * 4 + tempByte10[2][1] * 8)];
-                    tempByte9[2] = this.S3[(int)((long)tempByte10[3][5] + (long)tempByte10[3][0] * 2) % 4][(int)(tempByte10[3][4] + tempByte10[3][3] * 2 + tempByte10[3][2] * 4 + tempByte10[3][1] * 8)];
-                    tempByte9[3] = this.S4[(int)((long)tempByte10[4][5] + (long)tempByte10[4][0] * 2) % 4][(int)(tempByte10[4][4] + tempByte10[4][3] * 2 + tempByte10[4][2] * 4 + tempByte10[4][1] * 8)];
-                    tempByte9[4] = this.S5[(int)((long)tempByte10[5][5] + (long)tempByte10[5][0] * 2) % 4][(int)(tempByte10[5][4] + tempByte10[5][3] * 2 + tempByte10[5][2] * 4 + tempByte10[5][1] * 8)];
-                    tempByte9[5] = this.S6[(int)((long)tempByte10[6][5] + (long)tempByte10[6][0] * 2) % 4][(int)(tempByte10[6][4] + tempByte10[6][3] * 2 + tempByte10[6][2] * 4 + tempByte10[6][1] * 8)];
-                    tempByte9[6] = this.S7[(int)((long)tempByte10[7][5] + (long)tempByte10[7][0] * 2) % 4][(int)(tempByte10[7][4] + tempByte10[7][3] * 2 + tempByte10[7][2] * 4 + tempByte10[7][1] * 8)];
-                    tempByte9[7] = this.S8[(int)((long)tempByte10[8][5] + (long)tempByte10[8][0] * 2) % 4][(int)(tempByte10[8][4] + tempByte10[8][3] * 2 + tempByte10[8][2] * 4 + tempByte10[8][1] * 8)];
+                    tempByte9[0] = this.S1[(tempByte10[1][5] + tempByte10[1][0] * 2) % 4][tempByte10[1][4] + tempByte10[1][3] * 2 + tempByte10[1][2] * 4 + tempByte10[1][1] * 8];
+                    tempByte9[1] = this.S2[(tempByte10[2][5] + tempByte10[2][0] * 2) % 4][tempByte10[2][4] + tempByte10[2][3] * 2 + tempByte10[2][2] * 4 + tempByte10[2][1] * 8];
+                    tempByte9[2] = this.S3[(tempByte10[3][5] + tempByte10[3][0] * 2) % 4][tempByte10[3][4] + tempByte10[3][3] * 2 + tempByte10[3][2] * 4 + tempByte10[3][1] * 8];
+                    tempByte9[3] = this.S4[(tempByte10[4][5] + tempByte10[4][0] * 2) % 4][tempByte10[4][4] + tempByte10[4][3] * 2 + tempByte10[4][2] * 4 + tempByte10[4][1] * 8];
+                    tempByte9[4] = this.S5[(tempByte10[5][5] + tempByte10[5][0] * 2) % 4][tempByte10[5][4] + tempByte10[5][3] * 2 + tempByte10[5][2] * 4 + tempByte10[5][1] * 8];
+                    tempByte9[5] = this.S6[(tempByte10[6][5] + tempByte10[6][0] * 2) % 4][tempByte10[6][4] + tempByte10[6][3] * 2 + tempByte10[6][2] * 4 + tempByte10[6][1] * 8];
+                    tempByte9[6] = this.S7[(tempByte10[7][5] + tempByte10[7][0] * 2) % 4][tempByte10[7][4] + tempByte10[7][3] * 2 + tempByte10[7][2] * 4 + tempByte10[7][1] * 8];
+                    tempByte9[7] = this.S8[(tempByte10[8][5] + tempByte10[8][0] * 2) % 4][tempByte10[8][4] + tempByte10[8][3] * 2 + tempByte10[8][2] * 4 + tempByte10[8][1] * 8];
                     num6 = 0;
                     while (num6 < 8)
                     {
-                        tempByte8[num6 * 4] = (sbyte)(((int)tempByte9[num6] / 8) % 2);
-                        tempByte8[num6 * 4 + 1] = (sbyte)(((int)tempByte9[num6] / 4) % 2);
-                        tempByte8[num6 * 4 + 2] = (sbyte)(((int)tempByte9[num6] / 2) % 2);
-                        tempByte8[num6 * 4 + 3] = (sbyte)(((int)tempByte9[num6] / 1) % 2);
+                        tempByte8[num6 * 4] = (sbyte)((tempByte9[num6] / 8) % 2);
+                        tempByte8[num6 * 4 + 1] = (sbyte)((tempByte9[num6] / 4) % 2);
+                        tempByte8[num6 * 4 + 2] = (sbyte)((tempByte9[num6] / 2) % 2);
+                        tempByte8[num6 * 4 + 3] = (sbyte)((tempByte9[num6] / 1) % 2);
                         num6++;
                     }
                     num6 = 0;
                     while (num6 < 32)
                     {
-                        tempByte7[num6] = tempByte8[(int)this.P[num6]];
+                        tempByte7[num6] = tempByte8[this.P[num6]];
                         R[num7][num6] = (sbyte)(L[num7 - 1][num6] ^ tempByte7[num6]);
                         L[num7][num6] = R[num7 - 1][num6];
                         num6++;
@@ -465,19 +465,19 @@ namespace com.lorrelor.pocketdisk
                 num6 = 0;
                 while (num6 < 64)
                 {
-                    t1OriginCode[num6] = tempOriginCode[(int)this.IP_1[num6]];
+                    t1OriginCode[num6] = tempOriginCode[this.IP_1[num6]];
                     num6++;
                 }
                 for (num6 = 0; num6 < 8; num6++)
                 {
                     umax6[num5 + num6] = (sbyte)(t1OriginCode[num6 * 8] * 128);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 1] * 64);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 2] * 32);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 3] * 16);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 4] * 8);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 5] * 4);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 6] * 2);
-                    umax6[num5 + num6] = (sbyte)((int)umax6[num5 + num6] + t1OriginCode[num6 * 8 + 7]);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 1] * 64);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 2] * 32);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 3] * 16);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 4] * 8);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 5] * 4);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 6] * 2);
+                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 7]);
                 }
                 num5 += 8;
             }
@@ -548,7 +548,7 @@ namespace com.lorrelor.pocketdisk
             }
             for (j = 0; j < 56; j++)
             {
-                tempByte3[j] = tempByte2[(int)this.PC_1[j]];
+                tempByte3[j] = tempByte2[this.PC_1[j]];
             }
             for (j = 0; j < 28; j++)
             {
@@ -591,7 +591,7 @@ namespace com.lorrelor.pocketdisk
                 }
                 for (j = 0; j < 0x30; j++)
                 {
-                    tempByteKey[num3][j] = tempCD2[(int)this.PC_2[j]];
+                    tempByteKey[num3][j] = tempCD2[this.PC_2[j]];
                 }
             }
             return tempByteKey;
