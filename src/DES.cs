@@ -201,15 +201,15 @@ namespace com.lorrelor.pocketdisk
             }
             sbyte[] tempOriginCode = new sbyte[64];
             sbyte[] t1OriginCode = new sbyte[64];
-            sbyte[] tempByte6 = new sbyte[48];
-            sbyte[] tempByte7 = new sbyte[32];
-            sbyte[] tempByte8 = new sbyte[48];
-            sbyte[] tempByte9 = new sbyte[8];
-            sbyte[][] tempByte10 = new sbyte[9][];
+            sbyte[] expandedR = new sbyte[48];
+            sbyte[] fOutput = new sbyte[32];
+            sbyte[] sBoxBits = new sbyte[48];
+            sbyte[] sBoxOutput = new sbyte[8];
+            sbyte[][] sBoxInput = new sbyte[9][];
             int num2 = 0;
             while (num2 < 9)
             {
-                tempByte10[num2] = new sbyte[6];
+                sBoxInput[num2] = new sbyte[6];
                 num2++;
             }
             sbyte[][] L = new sbyte[17][];
@@ -227,22 +227,22 @@ namespace com.lorrelor.pocketdisk
                 num4++;
             }
             sbyte[] tempExpandOriginCode = this.expandByte(sOriginCode);
-            sbyte[] umax6 = new sbyte[tempExpandOriginCode.Length];
+            sbyte[] resultCode = new sbyte[tempExpandOriginCode.Length];
             tempByteKey = this.GetByteKey(sKey);
-            int num5 = 0;
-            while (num5 < tempExpandOriginCode.Length)
+            int blockStart = 0;
+            while (blockStart < tempExpandOriginCode.Length)
             {
                 int num6 = 0;
                 while (num6 < 8)
                 {
-                    tempOriginCode[num6 * 8] = (sbyte)((tempExpandOriginCode[num5 + num6] & 128) / 128);
-                    tempOriginCode[num6 * 8 + 1] = (sbyte)((tempExpandOriginCode[num5 + num6] & 64) / 64);
-                    tempOriginCode[num6 * 8 + 2] = (sbyte)((tempExpandOriginCode[num5 + num6] & 32) / 32);
-                    tempOriginCode[num6 * 8 + 3] = (sbyte)((tempExpandOriginCode[num5 + num6] & 16) / 16);
-                    tempOriginCode[num6 * 8 + 4] = (sbyte)((tempExpandOriginCode[num5 + num6] & 8) / 8);
-                    tempOriginCode[num6 * 8 + 5] = (sbyte)((tempExpandOriginCode[num5 + num6] & 4) / 4);
-                    tempOriginCode[num6 * 8 + 6] = (sbyte)((tempExpandOriginCode[num5 + num6] & 2) / 2);
-                    tempOriginCode[num6 * 8 + 7] = (sbyte)((tempExpandOriginCode[num5 + num6] & 1) / 1);
+                    tempOriginCode[num6 * 8] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 128) / 128);
+                    tempOriginCode[num6 * 8 + 1] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 64) / 64);
+                    tempOriginCode[num6 * 8 + 2] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 32) / 32);
+                    tempOriginCode[num6 * 8 + 3] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 16) / 16);
+                    tempOriginCode[num6 * 8 + 4] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 8) / 8);
+                    tempOriginCode[num6 * 8 + 5] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 4) / 4);
+                    tempOriginCode[num6 * 8 + 6] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 2) / 2);
+                    tempOriginCode[num6 * 8 + 7] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 1) / 1);
                     num6++;
                 }
                 num6 = 0;
@@ -258,55 +258,55 @@ namespace com.lorrelor.pocketdisk
                     L[0][num6] = t1OriginCode[num6 + 32];
                     num6++;
                 }
-                int num7 = 1;
-                while (num7 <= 16)
+                int round = 1;
+                while (round <= 16)
                 {
                     num6 = 0;
                     while (num6 < 48)
                     {
-                        tempByte6[num6] = R[num7 - 1][this.E[num6]];
-                        tempByte6[num6] ^= tempByteKey[17 - num7][num6];
+                        expandedR[num6] = R[round - 1][this.E[num6]];
+                        expandedR[num6] ^= tempByteKey[17 - round][num6];
                         num6++;
                     }
                     num6 = 0;
                     while (num6 < 6)
                     {
-                        tempByte10[1][num6] = tempByte6[num6];
-                        tempByte10[2][num6] = tempByte6[num6 + 6];
-                        tempByte10[3][num6] = tempByte6[num6 + 12];
-                        tempByte10[4][num6] = tempByte6[num6 + 18];
-                        tempByte10[5][num6] = tempByte6[num6 + 24];
-                        tempByte10[6][num6] = tempByte6[num6 + 30];
-                        tempByte10[7][num6] = tempByte6[num6 + 36];
-                        tempByte10[8][num6] = tempByte6[num6 + 42];
+                        sBoxInput[1][num6] = expandedR[num6];
+                        sBoxInput[2][num6] = expandedR[num6 + 6];
+                        sBoxInput[3][num6] = expandedR[num6 + 12];
+                        sBoxInput[4][num6] = expandedR[num6 + 18];
+                        sBoxInput[5][num6] = expandedR[num6 + 24];
+                        sBoxInput[6][num6] = expandedR[num6 + 30];
+                        sBoxInput[7][num6] = expandedR[num6 + 36];
+                        sBoxInput[8][num6] = expandedR[num6 + 42];
                         num6++;
                     }
-                    tempByte9[0] = this.S1[(tempByte10[1][5] + tempByte10[1][0] * 2) % 4][tempByte10[1][4] + tempByte10[1][3] * 2 + tempByte10[1][2] * 4 + tempByte10[1][1] * 8];
-                    tempByte9[1] = this.S2[(tempByte10[2][5] + tempByte10[2][0] * 2) % 4][tempByte10[2][4] + tempByte10[2][3] * 2 + tempByte10[2][2] * 4 + tempByte10[2][1] * 8];
-                    tempByte9[2] = this.S3[(tempByte10[3][5] + tempByte10[3][0] * 2) % 4][tempByte10[3][4] + tempByte10[3][3] * 2 + tempByte10[3][2] * 4 + tempByte10[3][1] * 8];
-                    tempByte9[3] = this.S4[(tempByte10[4][5] + tempByte10[4][0] * 2) % 4][tempByte10[4][4] + tempByte10[4][3] * 2 + tempByte10[4][2] * 4 + tempByte10[4][1] * 8];
-                    tempByte9[4] = this.S5[(tempByte10[5][5] + tempByte10[5][0] * 2) % 4][tempByte10[5][4] + tempByte10[5][3] * 2 + tempByte10[5][2] * 4 + tempByte10[5][1] * 8];
-                    tempByte9[5] = this.S6[(tempByte10[6][5] + tempByte10[6][0] * 2) % 4][tempByte10[6][4] + tempByte10[6][3] * 2 + tempByte10[6][2] * 4 + tempByte10[6][1] * 8];
-                    tempByte9[6] = this.S7[(tempByte10[7][5] + tempByte10[7][0] * 2) % 4][tempByte10[7][4] + tempByte10[7][3] * 2 + tempByte10[7][2] * 4 + tempByte10[7][1] * 8];
-                    tempByte9[7] = this.S8[(tempByte10[8][5] + tempByte10[8][0] * 2) % 4][tempByte10[8][4] + tempByte10[8][3] * 2 + tempByte10[8][2] * 4 + tempByte10[8][1] * 8];
+                    sBoxOutput[0] = this.S1[(sBoxInput[1][5] + sBoxInput[1][0] * 2) % 4][sBoxInput[1][4] + sBoxInput[1][3] * 2 + sBoxInput[1][2] * 4 + sBoxInput[1][1] * 8];
+                    sBoxOutput[1] = this.S2[(sBoxInput[2][5] + sBoxInput[2][0] * 2) % 4][sBoxInput[2][4] + sBoxInput[2][3] * 2 + sBoxInput[2][2] * 4 + sBoxInput[2][1] * 8];
+                    sBoxOutput[2] = this.S3[(sBoxInput[3][5] + sBoxInput[3][0] * 2) % 4][sBoxInput[3][4] + sBoxInput[3][3] * 2 + sBoxInput[3][2] * 4 + sBoxInput[3][1] * 8];
+                    sBoxOutput[3] = this.S4[(sBoxInput[4][5] + sBoxInput[4][0] * 2) % 4][sBoxInput[4][4] + sBoxInput[4][3] * 2 + sBoxInput[4][2] * 4 + sBoxInput[4][1] * 8];
+                    sBoxOutput[4] = this.S5[(sBoxInput[5][5] + sBoxInput[5][0] * 2) % 4][sBoxInput[5][4] + sBoxInput[5][3] * 2 + sBoxInput[5][2] * 4 + sBoxInput[5][1] * 8];
+                    sBoxOutput[5] = this.S6[(sBoxInput[6][5] + sBoxInput[6][0] * 2) % 4][sBoxInput[6][4] + sBoxInput[6][3] * 2 + sBoxInput[6][2] * 4 + sBoxInput[6][1] * 8];
+                    sBoxOutput[6] = this.S7[(sBoxInput[7][5] + sBoxInput[7][0] * 2) % 4][sBoxInput[7][4] + sBoxInput[7][3] * 2 + sBoxInput[7][2] * 4 + sBoxInput[7][1] * 8];
+                    sBoxOutput[7] = this.S8[(sBoxInput[8][5] + sBoxInput[8][0] * 2) % 4][sBoxInput[8][4] + sBoxInput[8][3] * 2 + sBoxInput[8][2] * 4 + sBoxInput[8][1] * 8];
                     num6 = 0;
                     while (num6 < 8)
                     {
-                        tempByte8[num6 * 4] = (sbyte)((tempByte9[num6] / 8) % 2);
-                        tempByte8[num6 * 4 + 1] = (sbyte)((tempByte9[num6] / 4) % 2);
-                        tempByte8[num6 * 4 + 2] = (sbyte)((tempByte9[num6] / 2) % 2);
-                        tempByte8[num6 * 4 + 3] = (sbyte)((tempByte9[num6] / 1) % 2);
+                        sBoxBits[num6 * 4] = (sbyte)((sBoxOutput[num6] / 8) % 2);
+                        sBoxBits[num6 * 4 + 1] = (sbyte)((sBoxOutput[num6] / 4) % 2);
+                        sBoxBits[num6 * 4 + 2] = (sbyte)((sBoxOutput[num6] / 2) % 2);
+                        sBoxBits[num6 * 4 + 3] = (sbyte)((sBoxOutput[num6] / 1) % 2);
                         num6++;
                     }
                     num6 = 0;
                     while (num6 < 32)
                     {
-                        tempByte7[num6] = tempByte8[this.P[num6]];
-                        R[num7][num6] = (sbyte)(L[num7 - 1][num6] ^ tempByte7[num6]);
-                        L[num7][num6] = R[num7 - 1][num6];
+                        fOutput[num6] = sBoxBits[this.P[num6]];
+                        R[round][num6] = (sbyte)(L[round - 1][num6] ^ fOutput[num6]);
+                        L[round][num6] = R[round - 1][num6];
                         num6++;
                     }
-                    num7++;
+                    round++;
                 }
                 num6 = 0;
                 while (num6 < 32)
@@ -323,18 +323,18 @@ namespace com.lorrelor.pocketdisk
                 }
                 for (num6 = 0; num6 < 8; num6++)
                 {
-                    umax6[num5 + num6] = (sbyte)(t1OriginCode[num6 * 8] * 128);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 1] * 64);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 2] * 32);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 3] * 16);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 4] * 8);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 5] * 4);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 6] * 2);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 7]);
+                    resultCode[blockStart + num6] = (sbyte)(t1OriginCode[num6 * 8] * 128);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 1] * 64);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 2] * 32);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 3] * 16);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 4] * 8);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 5] * 4);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 6] * 2);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 7]);
                 }
-                num5 += 8;
+                blockStart += 8;
             }
-            return umax6;
+            return resultCode;
         }
 
         public sbyte[] DES_Encode(sbyte[] sOriginCode, string sKey)
@@ -348,15 +348,15 @@ namespace com.lorrelor.pocketdisk
             }
             sbyte[] tempOriginCode = new sbyte[64];
             sbyte[] t1OriginCode = new sbyte[64];
-            sbyte[] tempByte6 = new sbyte[48];
-            sbyte[] tempByte7 = new sbyte[32];
-            sbyte[] tempByte8 = new sbyte[48];
-            sbyte[] tempByte9 = new sbyte[8];
-            sbyte[][] tempByte10 = new sbyte[9][];
+            sbyte[] expandedR = new sbyte[48];
+            sbyte[] fOutput = new sbyte[32];
+            sbyte[] sBoxBits = new sbyte[48];
+            sbyte[] sBoxOutput = new sbyte[8];
+            sbyte[][] sBoxInput = new sbyte[9][];
             int num2 = 0;
             while (num2 < 9)
             {
-                tempByte10[num2] = new sbyte[6];
+                sBoxInput[num2] = new sbyte[6];
                 num2++;
             }
             sbyte[][] L = new sbyte[17][];
@@ -374,22 +374,22 @@ namespace com.lorrelor.pocketdisk
                 num4++;
             }
             sbyte[] tempExpandOriginCode = this.expandByte(sOriginCode);
-            sbyte[] umax6 = new sbyte[tempExpandOriginCode.Length];
+            sbyte[] resultCode = new sbyte[tempExpandOriginCode.Length];
             tempByteKey = this.GetByteKey(sKey);
-            int num5 = 0;
-            while (num5 < tempExpandOriginCode.Length)
+            int blockStart = 0;
+            while (blockStart < tempExpandOriginCode.Length)
             {
                 int num6 = 0;
                 while (num6 < 8)
                 {
-                    tempOriginCode[num6 * 8] = (sbyte)((tempExpandOriginCode[num5 + num6] & 128) / 128);
-                    tempOriginCode[num6 * 8 + 1] = (sbyte)((tempExpandOriginCode[num5 + num6] & 64) / 64);
-                    tempOriginCode[num6 * 8 + 2] = (sbyte)((tempExpandOriginCode[num5 + num6] & 32) / 32);
-                    tempOriginCode[num6 * 8 + 3] = (sbyte)((tempExpandOriginCode[num5 + num6] & 16) / 16);
-                    tempOriginCode[num6 * 8 + 4] = (sbyte)((tempExpandOriginCode[num5 + num6] & 8) / 8);
-                    tempOriginCode[num6 * 8 + 5] = (sbyte)((tempExpandOriginCode[num5 + num6] & 4) / 4);
-                    tempOriginCode[num6 * 8 + 6] = (sbyte)((tempExpandOriginCode[num5 + num6] & 2) / 2);
-                    tempOriginCode[num6 * 8 + 7] = (sbyte)((tempExpandOriginCode[num5 + num6] & 1) / 1);
+                    tempOriginCode[num6 * 8] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 128) / 128);
+                    tempOriginCode[num6 * 8 + 1] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 64) / 64);
+                    tempOriginCode[num6 * 8 + 2] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 32) / 32);
+                    tempOriginCode[num6 * 8 + 3] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 16) / 16);
+                    tempOriginCode[num6 * 8 + 4] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 8) / 8);
+                    tempOriginCode[num6 * 8 + 5] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 4) / 4);
+                    tempOriginCode[num6 * 8 + 6] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 2) / 2);
+                    tempOriginCode[num6 * 8 + 7] = (sbyte)((tempExpandOriginCode[blockStart + num6] & 1) / 1);
                     num6++;
                 }
                 num6 = 0;
@@ -405,55 +405,55 @@ namespace com.lorrelor.pocketdisk
                     R[0][num6] = t1OriginCode[num6 + 32];
                     num6++;
                 }
-                int num7 = 1;
-                while (num7 <= 16)
+                int round = 1;
+                while (round <= 16)
                 {
                     num6 = 0;
                     while (num6 < 48)
                     {
-                        tempByte6[num6] = R[num7 - 1][this.E[num6]];
-                        tempByte6[num6] ^= tempByteKey[num7][num6];
+                        expandedR[num6] = R[round - 1][this.E[num6]];
+                        expandedR[num6] ^= tempByteKey[round][num6];
                         num6++;
                     }
                     num6 = 0;
                     while (num6 < 6)
                     {
-                        tempByte10[1][num6] = tempByte6[num6];
-                        tempByte10[2][num6] = tempByte6[num6 + 6];
-                        tempByte10[3][num6] = tempByte6[num6 + 12];
-                        tempByte10[4][num6] = tempByte6[num6 + 18];
-                        tempByte10[5][num6] = tempByte6[num6 + 24];
-                        tempByte10[6][num6] = tempByte6[num6 + 30];
-                        tempByte10[7][num6] = tempByte6[num6 + 36];
-                        tempByte10[8][num6] = tempByte6[num6 + 42];
+                        sBoxInput[1][num6] = expandedR[num6];
+                        sBoxInput[2][num6] = expandedR[num6 + 6];
+                        sBoxInput[3][num6] = expandedR[num6 + 12];
+                        sBoxInput[4][num6] = expandedR[num6 + 18];
+                        sBoxInput[5][num6] = expandedR[num6 + 24];
+                        sBoxInput[6][num6] = expandedR[num6 + 30];
+                        sBoxInput[7][num6] = expandedR[num6 + 36];
+                        sBoxInput[8][num6] = expandedR[num6 + 42];
                         num6++;
                     }
-                    tempByte9[0] = this.S1[(tempByte10[1][5] + tempByte10[1][0] * 2) % 4][tempByte10[1][4] + tempByte10[1][3] * 2 + tempByte10[1][2] * 4 + tempByte10[1][1] * 8];
-                    tempByte9[1] = this.S2[(tempByte10[2][5] + tempByte10[2][0] * 2) % 4][tempByte10[2][4] + tempByte10[2][3] * 2 + tempByte10[2][2] * 4 + tempByte10[2][1] * 8];
-                    tempByte9[2] = this.S3[(tempByte10[3][5] + tempByte10[3][0] * 2) % 4][tempByte10[3][4] + tempByte10[3][3] * 2 + tempByte10[3][2] * 4 + tempByte10[3][1] * 8];
-                    tempByte9[3] = this.S4[(tempByte10[4][5] + tempByte10[4][0] * 2) % 4][tempByte10[4][4] + tempByte10[4][3] * 2 + tempByte10[4][2] * 4 + tempByte10[4][1] * 8];
-                    tempByte9[4] = this.S5[(tempByte10[5][5] + tempByte10[5][0] * 2) % 4][tempByte10[5][4] + tempByte10[5][3] * 2 + tempByte10[5][2] * 4 + tempByte10[5][1] * 8];
-                    tempByte9[5] = this.S6[(tempByte10[6][5] + tempByte10[6][0] * 2) % 4][tempByte10[6][4] + tempByte10[6][3] * 2 + tempByte10[6][2] * 4 + tempByte10[6][1] * 8];
-                    tempByte9[6] = this.S7[(tempByte10[7][5] + tempByte10[7][0] * 2) % 4][tempByte10[7][4] + tempByte10[7][3] * 2 + tempByte10[7][2] * 4 + tempByte10[7][1] * 8];
-                    tempByte9[7] = this.S8[(tempByte10[8][5] + tempByte10[8][0] * 2) % 4][tempByte10[8][4] + tempByte10[8][3] * 2 + tempByte10[8][2] * 4 + tempByte10[8][1] * 8];
+                    sBoxOutput[0] = this.S1[(sBoxInput[1][5] + sBoxInput[1][0] * 2) % 4][sBoxInput[1][4] + sBoxInput[1][3] * 2 + sBoxInput[1][2] * 4 + sBoxInput[1][1] * 8];
+                    sBoxOutput[1] = this.S2[(sBoxInput[2][5] + sBoxInput[2][0] * 2) % 4][sBoxInput[2][4] + sBoxInput[2][3] * 2 + sBoxInput[2][2] * 4 + sBoxInput[2][1] * 8];
+                    sBoxOutput[2] = this.S3[(sBoxInput[3][5] + sBoxInput[3][0] * 2) % 4][sBoxInput[3][4] + sBoxInput[3][3] * 2 + sBoxInput[3][2] * 4 + sBoxInput[3][1] * 8];
+                    sBoxOutput[3] = this.S4[(sBoxInput[4][5] + sBoxInput[4][0] * 2) % 4][sBoxInput[4][4] + sBoxInput[4][3] * 2 + sBoxInput[4][2] * 4 + sBoxInput[4][1] * 8];
+                    sBoxOutput[4] = this.S5[(sBoxInput[5][5] + sBoxInput[5][0] * 2) % 4][sBoxInput[5][4] + sBoxInput[5][3] * 2 + sBoxInput[5][2] * 4 + sBoxInput[5][1] * 8];
+                    sBoxOutput[5] = this.S6[(sBoxInput[6][5] + sBoxInput[6][0] * 2) % 4][sBoxInput[6][4] + sBoxInput[6][3] * 2 + sBoxInput[6][2] * 4 + sBoxInput[6][1] * 8];
+                    sBoxOutput[6] = this.S7[(sBoxInput[7][5] + sBoxInput[7][0] * 2) % 4][sBoxInput[7][4] + sBoxInput[7][3] * 2 + sBoxInput[7][2] * 4 + sBoxInput[7][1] * 8];
+                    sBoxOutput[7] = this.S8[(sBoxInput[8][5] + sBoxInput[8][0] * 2) % 4][sBoxInput[8][4] + sBoxInput[8][3] * 2 + sBoxInput[8][2] * 4 + sBoxInput[8][1] * 8];
                     num6 = 0;
                     while (num6 < 8)
                     {
-                        tempByte8[num6 * 4] = (sbyte)((tempByte9[num6] / 8) % 2);
-                        tempByte8[num6 * 4 + 1] = (sbyte)((tempByte9[num6] / 4) % 2);
-                        tempByte8[num6 * 4 + 2] = (sbyte)((tempByte9[num6] / 2) % 2);
-                        tempByte8[num6 * 4 + 3] = (sbyte)((tempByte9[num6] / 1) % 2);
+                        sBoxBits[num6 * 4] = (sbyte)((sBoxOutput[num6] / 8) % 2);
+                        sBoxBits[num6 * 4 + 1] = (sbyte)((sBoxOutput[num6] / 4) % 2);
+                        sBoxBits[num6 * 4 + 2] = (sbyte)((sBoxOutput[num6] / 2) % 2);
+                        sBoxBits[num6 * 4 + 3] = (sbyte)((sBoxOutput[num6] / 1) % 2);
                         num6++;
                     }
                     num6 = 0;
                     while (num6 < 32)
                     {
-                        tempByte7[num6] = tempByte8[this.P[num6]];
-                        R[num7][num6] = (sbyte)(L[num7 - 1][num6] ^ tempByte7[num6]);
-                        L[num7][num6] = R[num7 - 1][num6];
+                        fOutput[num6] = sBoxBits[this.P[num6]];
+                        R[round][num6] = (sbyte)(L[round - 1][num6] ^ fOutput[num6]);
+                        L[round][num6] = R[round - 1][num6];
                         num6++;
                     }
-                    num7++;
+                    round++;
                 }
                 num6 = 0;
                 while (num6 < 32)
@@ -470,18 +470,18 @@ namespace com.lorrelor.pocketdisk
                 }
                 for (num6 = 0; num6 < 8; num6++)
                 {
-                    umax6[num5 + num6] = (sbyte)(t1OriginCode[num6 * 8] * 128);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 1] * 64);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 2] * 32);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 3] * 16);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 4] * 8);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 5] * 4);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 6] * 2);
-                    umax6[num5 + num6] = (sbyte)(umax6[num5 + num6] + t1OriginCode[num6 * 8 + 7]);
+                    resultCode[blockStart + num6] = (sbyte)(t1OriginCode[num6 * 8] * 128);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 1] * 64);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 2] * 32);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 3] * 16);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 4] * 8);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 5] * 4);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 6] * 2);
+                    resultCode[blockStart + num6] = (sbyte)(resultCode[blockStart + num6] + t1OriginCode[num6 * 8 + 7]);
                 }
-                num5 += 8;
+                blockStart += 8;
             }
-            return umax6;
+            return resultCode;
         }
 
         private sbyte[] expandByte(sbyte[] sOriginCode)
