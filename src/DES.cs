@@ -508,7 +508,7 @@ namespace com.lorrelor.pocketdisk
                 tempByteKey[i] = new sbyte[48];
             }
             sbyte[][] CD1 = new sbyte[17][];
-            for (i = 0; i < 0x11; i++)
+            for (i = 0; i < 17; i++)
             {
                 CD1[i] = new sbyte[28];
             }
@@ -517,10 +517,10 @@ namespace com.lorrelor.pocketdisk
             {
                 CD2[i] = new sbyte[28];
             }
-            sbyte[] tempCD2 = new sbyte[56];
-            sbyte[] tempByte2 = new sbyte[0x40];
-            sbyte[] tempByte3 = new sbyte[0x38];
-            sbyte[] tempByte4 = new sbyte[8];
+            sbyte[] CD = new sbyte[56];
+            sbyte[] keyBits = new sbyte[64];
+            sbyte[] permutedKey = new sbyte[56];
+            sbyte[] keyBytes = new sbyte[8];
             sbyte[] chars = new sbyte[sKey.Length];
             for (i = 0; i < sKey.Length; i++)
             {
@@ -528,7 +528,7 @@ namespace com.lorrelor.pocketdisk
             }
             for (j = 0; j < chars.Length; j++)
             {
-                tempByte4[j] = chars[j];
+                keyBytes[j] = chars[j];
                 if (j == 7)
                 {
                     break;
@@ -536,24 +536,24 @@ namespace com.lorrelor.pocketdisk
             }
             for (j = 0; j < 8; j++)
             {
-                num3 = (byte)tempByte4[j];
-                tempByte2[8 * j] = (sbyte)(((num3 / 0x80) % 2));
-                tempByte2[8 * j + 1] = (sbyte)(((num3 / 0x40) % 2));
-                tempByte2[8 * j + 2] = (sbyte)(((num3 / 0x20) % 2));
-                tempByte2[8 * j + 3] = (sbyte)(((num3 / 0x10) % 2));
-                tempByte2[8 * j + 4] = (sbyte)(((num3 / 8) % 2));
-                tempByte2[8 * j + 5] = (sbyte)(((num3 / 4) % 2));
-                tempByte2[8 * j + 6] = (sbyte)(((num3 / 2) % 2));
-                tempByte2[8 * j + 7] = (sbyte)((num3 % 2));
+                num3 = (byte)keyBytes[j];
+                keyBits[8 * j] = (sbyte)((num3 / 128) % 2);
+                keyBits[8 * j + 1] = (sbyte)((num3 / 64) % 2);
+                keyBits[8 * j + 2] = (sbyte)((num3 / 32) % 2);
+                keyBits[8 * j + 3] = (sbyte)((num3 / 16) % 2);
+                keyBits[8 * j + 4] = (sbyte)((num3 / 8) % 2);
+                keyBits[8 * j + 5] = (sbyte)((num3 / 4) % 2);
+                keyBits[8 * j + 6] = (sbyte)((num3 / 2) % 2);
+                keyBits[8 * j + 7] = (sbyte)(num3 % 2);
             }
             for (j = 0; j < 56; j++)
             {
-                tempByte3[j] = tempByte2[this.PC_1[j]];
+                permutedKey[j] = keyBits[this.PC_1[j]];
             }
             for (j = 0; j < 28; j++)
             {
-                CD1[0][j] = tempByte3[j];
-                CD2[0][j] = tempByte3[j + 28];
+                CD1[0][j] = permutedKey[j];
+                CD2[0][j] = permutedKey[j + 28];
             }
             for (num3 = 1; num3 <= 16; num3++)
             {
@@ -563,35 +563,35 @@ namespace com.lorrelor.pocketdisk
                     case 2:
                     case 9:
                     case 16:
-                        for (j = 0; j < 0x1b; j++)
+                        for (j = 0; j < 27; j++)
                         {
                             CD1[num3][j] = CD1[num3 - 1][j + this.Lsi[num3]];
                             CD2[num3][j] = CD2[num3 - 1][j + this.Lsi[num3]];
                         }
-                        CD1[num3][0x1b] = CD1[num3 - 1][0];
-                        CD2[num3][0x1b] = CD2[num3 - 1][0];
+                        CD1[num3][27] = CD1[num3 - 1][0];
+                        CD2[num3][27] = CD2[num3 - 1][0];
                         break;
 
                     default:
-                        for (j = 0; j < 0x1a; j++)
+                        for (j = 0; j < 26; j++)
                         {
                             CD1[num3][j] = CD1[num3 - 1][j + this.Lsi[num3]];
                             CD2[num3][j] = CD2[num3 - 1][j + this.Lsi[num3]];
                         }
-                        CD1[num3][0x1a] = CD1[num3 - 1][0];
-                        CD2[num3][0x1a] = CD2[num3 - 1][0];
-                        CD1[num3][0x1b] = CD1[num3 - 1][1];
-                        CD2[num3][0x1b] = CD2[num3 - 1][1];
+                        CD1[num3][26] = CD1[num3 - 1][0];
+                        CD2[num3][26] = CD2[num3 - 1][0];
+                        CD1[num3][27] = CD1[num3 - 1][1];
+                        CD2[num3][27] = CD2[num3 - 1][1];
                         break;
                 }
-                for (j = 0; j < 0x1c; j++)
+                for (j = 0; j < 28; j++)
                 {
-                    tempCD2[j] = CD1[num3][j];
-                    tempCD2[j + 28] = CD2[num3][j];
+                    CD[j] = CD1[num3][j];
+                    CD[j + 28] = CD2[num3][j];
                 }
-                for (j = 0; j < 0x30; j++)
+                for (j = 0; j < 48; j++)
                 {
-                    tempByteKey[num3][j] = tempCD2[this.PC_2[j]];
+                    tempByteKey[num3][j] = CD[this.PC_2[j]];
                 }
             }
             return tempByteKey;
