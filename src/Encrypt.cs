@@ -91,16 +91,16 @@ namespace com.lorrelor.pocketdisk
                 case ENCRYPT_TYPE.AES:
                     {
                         //128 bit AES key
-                        byte[] AESBtyes = new byte[16];
+                        byte[] AESBytes = new byte[16];
                         for (int i = 0; i < sKey.Length; i++)
                         {
                             if (i == 16)
                             {
                                 break;
                             }
-                            AESBtyes[i] = (byte)sKey[i];
+                            AESBytes[i] = (byte)sKey[i];
                         }
-                        encBytes = AESEncryptor.Cipher(tbSmall, AESBtyes);
+                        encBytes = AESEncryptor.Cipher(tbSmall, AESBytes);
                         break;
                     }
                 default:
@@ -206,16 +206,16 @@ namespace com.lorrelor.pocketdisk
                     case ENCRYPT_TYPE.AES:
                         {
                             //128 bit key
-                            byte[] AESBtyes = new byte[16];
+                            byte[] AESBytes = new byte[16];
                             for (int i = 0; i < sKey.Length; i++)
                             {
                                 if (i == 16)
                                 {
                                     break;
                                 }
-                                AESBtyes[i] = (byte)sKey[i];
+                                AESBytes[i] = (byte)sKey[i];
                             }
-                            decBytes = AESEncryptor.InvCipher(source, AESBtyes);
+                            decBytes = AESEncryptor.InvCipher(source, AESBytes);
                             break;
                         }
                     default:
@@ -238,7 +238,6 @@ namespace com.lorrelor.pocketdisk
                         }
                 }
 
-                int nDecryptedSize = nDecryptedByteCount;
                 int n2Copy = bSourceByte.Length - nOriginSize - 6;
                 
                 byte[] destBytes = new byte[nDecryptedByteCount + n2Copy];
@@ -252,7 +251,7 @@ namespace com.lorrelor.pocketdisk
 
                     for (int i = 0; i < n2Copy; i++)
                     {
-                        destBytes[nDecryptedSize + i] = bSourceByte[6 + nOriginSize + i];
+                        destBytes[nDecryptedByteCount + i] = bSourceByte[6 + nOriginSize + i];
                     }
                 }
                 else
@@ -324,16 +323,16 @@ namespace com.lorrelor.pocketdisk
                     case ENCRYPT_TYPE.AES:
                     {
                         //128 bit AES key
-                        byte[] AESBtyes = new byte[16];
+                        byte[] AESBytes = new byte[16];
                         for (int i = 0; i < sKey.Length; i++)
                         {
                             if (i == 16)
                             {
                                 break;
                             }
-                            AESBtyes[i] = (byte)sKey[i];
+                            AESBytes[i] = (byte)sKey[i];
                         }
-                        decBytes = AESEncryptor.InvCipher(source, AESBtyes);
+                        decBytes = AESEncryptor.InvCipher(source, AESBytes);
                         break;
                     }
                     default :
@@ -356,7 +355,6 @@ namespace com.lorrelor.pocketdisk
                     }
                 }
 
-                int nSmall = nMaxByteCount;
                 int nRest = bSourceByte.Length - nOriginSize - 4;
 
                 byte[] tbOri = new byte[nMaxByteCount + nRest];
@@ -368,7 +366,7 @@ namespace com.lorrelor.pocketdisk
 
                 for (int i = 0; i < nRest; i++)
                 {
-                    tbOri[nSmall + i] = bSourceByte[4 + nOriginSize + i];
+                    tbOri[nMaxByteCount + i] = bSourceByte[4 + nOriginSize + i];
                 }
                 return tbOri;
             }
@@ -441,7 +439,7 @@ namespace com.lorrelor.pocketdisk
 
             string decString = new string(System.Text.Encoding.Default.GetChars(decBytes));
             char[] charsToTrim = {'\0'};
-            return decString.Trim( charsToTrim).ToString();
+            return decString.Trim( charsToTrim);
         }
         
         /// <summary>
@@ -473,7 +471,7 @@ namespace com.lorrelor.pocketdisk
             for (int i = 6; i < encBytes.Length; i++)
             {
                 string tempString = string.Format("{0:x}", encBytes[i]).PadLeft(2, '0');
-                hexString += "" + tempString;
+                hexString += tempString;
             }
 
             return hexString.ToUpper();
