@@ -27,7 +27,7 @@ namespace com.lorrelor.pocketdisk
         private static ENCRYPT_TYPE EncryptType = ENCRYPT_TYPE.DES;
         private static int nDESEncryptSize = 50 * 4096;//200k
 
-        private const long ENCRYPT_ADD_BYTE = 6;
+        private const int ENCRYPT_ADD_BYTE = 6;
         private const long MAX_ENCRYPT_SIZE = 8388608;//8M
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace com.lorrelor.pocketdisk
             int nEncBytesLen = encBytes.Length;
             int nSourceRestLen = bSourceByte.Length - nEncryptSize;
             
-            byte[] concateBytes = new byte[6 + nEncBytesLen + nSourceRestLen];
+            byte[] concateBytes = new byte[ENCRYPT_ADD_BYTE + nEncBytesLen + nSourceRestLen];
             concateBytes[0] = bLow;
             concateBytes[1] = bMid;
             concateBytes[2] = bHigh;
@@ -143,14 +143,14 @@ namespace com.lorrelor.pocketdisk
 
             for (int i = 0; i < nEncBytesLen; i++)
             {
-                concateBytes[6 + i] = encBytes[i];
+                concateBytes[ENCRYPT_ADD_BYTE + i] = encBytes[i];
             }
 
             if (nSourceRestLen < nDESEncryptSize )
             {
                 for (int i = 0; i < nSourceRestLen; i++)
                 {
-                    concateBytes[6 + nEncBytesLen + i] = bSourceByte[nDESEncryptSize + i];
+                    concateBytes[ENCRYPT_ADD_BYTE + nEncBytesLen + i] = bSourceByte[nDESEncryptSize + i];
                 }
             }
             else
@@ -160,7 +160,7 @@ namespace com.lorrelor.pocketdisk
                 {
                     if (i % 2 == 1 || i >= nDESEncryptSize * 2 )
                     {
-                        concateBytes[6 + nEncBytesLen + nEncyptingCount] = bSourceByte[i];
+                        concateBytes[ENCRYPT_ADD_BYTE + nEncBytesLen + nEncyptingCount] = bSourceByte[i];
                         nEncyptingCount ++;
                     }
                 }
@@ -197,7 +197,7 @@ namespace com.lorrelor.pocketdisk
 
                 for (int i = 0; i < nOriginSize; i++)
                 {
-                    source[i] = bSourceByte[6 + i];
+                    source[i] = bSourceByte[ENCRYPT_ADD_BYTE + i];
                 }
                 
                 byte[] decBytes;
@@ -238,7 +238,7 @@ namespace com.lorrelor.pocketdisk
                         }
                 }
 
-                int n2Copy = bSourceByte.Length - nOriginSize - 6;
+                int n2Copy = bSourceByte.Length - nOriginSize - ENCRYPT_ADD_BYTE;
                 
                 byte[] destBytes = new byte[nDecryptedByteCount + n2Copy];
 
@@ -251,7 +251,7 @@ namespace com.lorrelor.pocketdisk
 
                     for (int i = 0; i < n2Copy; i++)
                     {
-                        destBytes[nDecryptedByteCount + i] = bSourceByte[6 + nOriginSize + i];
+                        destBytes[nDecryptedByteCount + i] = bSourceByte[ENCRYPT_ADD_BYTE + nOriginSize + i];
                     }
                 }
                 else
@@ -259,14 +259,14 @@ namespace com.lorrelor.pocketdisk
                     for (int i = 0; i < nDESEncryptSize; i++)
                     {
                         destBytes[i * 2] = decBytes[i];
-                        destBytes[i * 2 + 1] = bSourceByte[nOriginSize + 6 + i];
+                        destBytes[i * 2 + 1] = bSourceByte[nOriginSize + ENCRYPT_ADD_BYTE + i];
                     }
 
                     try
                     {
-                        for (int i = 0; i < bSourceByte.Length - nOriginSize - nDecryptedByteCount - 6; i++)
+                        for (int i = 0; i < bSourceByte.Length - nOriginSize - nDecryptedByteCount - ENCRYPT_ADD_BYTE; i++)
                         {
-                            destBytes[nDecryptedByteCount * 2 + i] = bSourceByte[6 + nOriginSize + nDecryptedByteCount + i];
+                            destBytes[nDecryptedByteCount * 2 + i] = bSourceByte[ENCRYPT_ADD_BYTE + nOriginSize + nDecryptedByteCount + i];
                         }
                     }
                     catch (System.Exception e)
@@ -403,7 +403,7 @@ namespace com.lorrelor.pocketdisk
             }
                         
  
-            byte[] sourceBytes = new byte[ 6 + strSource.Length / 2];
+            byte[] sourceBytes = new byte[ ENCRYPT_ADD_BYTE + strSource.Length / 2];
 
             // write count value into bytes 
             int nHexByteCount = strSource.Length / 2;            
@@ -426,7 +426,7 @@ namespace com.lorrelor.pocketdisk
             {
                 for (int i = 0; i < strSource.Length; i += 2)
                 {
-                    sourceBytes[6 + i /2 ] = Convert.ToByte(strSource.Substring(i, 2), 16);
+                    sourceBytes[ENCRYPT_ADD_BYTE + i /2 ] = Convert.ToByte(strSource.Substring(i, 2), 16);
                 }
             }
             catch (System.Exception e)
@@ -468,7 +468,7 @@ namespace com.lorrelor.pocketdisk
 
             string hexString = "";
 
-            for (int i = 6; i < encBytes.Length; i++)
+            for (int i = ENCRYPT_ADD_BYTE; i < encBytes.Length; i++)
             {
                 string tempString = string.Format("{0:x}", encBytes[i]).PadLeft(2, '0');
                 hexString += tempString;
