@@ -35,13 +35,13 @@ public class FileSystem
 	public static long GetDiskFreeSpace(string filePath)
 	{
 		long freeCaller = 0;
-		long tryDisk = 0;
+		long totalDisk = 0;
 		long freeDisk = 0;
 		try
 		{
 			// The wrapped call takes a directory path; on success it fills the three counts in
 			// bytes, of which only the space available to the calling user is returned.
-			bool r = GetDiskFreeSpaceEx(filePath,ref freeCaller,ref tryDisk,ref freeDisk);
+			bool r = GetDiskFreeSpaceEx(filePath,ref freeCaller,ref totalDisk,ref freeDisk);
 			// A false result means the call failed, and -1 keeps failure apart from a full disk,
 			// which returns 0.
 			if(r == false)
@@ -87,9 +87,9 @@ public class FileSystem
 			// The file name is passed as a search pattern, so wildcards in it copy every matching
 			// file from the source folder; a plain name matches only itself.
 			destFiles = Directory.GetFiles(srcFilePath,filename);
-			foreach(string flie in destFiles)
+			foreach(string file in destFiles)
 			{
-				File.Copy(flie,desFilePath+Path.GetFileName(flie),overWrite);
+				File.Copy(file,desFilePath+Path.GetFileName(file),overWrite);
 			}
 			return true;
 		}
@@ -189,7 +189,7 @@ public class FileSystem
 		{
 			if(!Directory.Exists(filePath))
 			{
-				DirectoryInfo d = Directory.CreateDirectory(filePath);
+				Directory.CreateDirectory(filePath);
 			}
 			return true;
 		}
@@ -263,8 +263,7 @@ public class FileSystem
 	public static string  GetFileNameFromPath(string filePath)
 	{
 		try{
-			string eFileName = Path.GetFileName(filePath);
-			return eFileName;
+			return Path.GetFileName(filePath);
 		}
 		catch(Exception e)
 		{
