@@ -524,10 +524,10 @@ namespace com.lorrelor.pocketdisk
             fsSource.Read(bFirst, 0, bFirst.Length);
 
             // convert it to byte
-            byte[] bFCF;
+            byte[] bConverted;
             try
             {
-                bFCF = DecryptArray(bFirst, sKey);
+                bConverted = DecryptArray(bFirst, sKey);
             }
             catch
             {
@@ -536,7 +536,7 @@ namespace com.lorrelor.pocketdisk
                 throw;
             }
 
-            fsTarget.Write(bFCF, 0, bFCF.Length);
+            fsTarget.Write(bConverted, 0, bConverted.Length);
 
             // write other part
             if (bReadMore)
@@ -600,9 +600,9 @@ namespace com.lorrelor.pocketdisk
             fsSource.Read(bFirst, 0, bFirst.Length);
 
             // convert it to byte
-            byte[] bFCF = EncryptArray(bFirst, sKey);
+            byte[] bConverted = EncryptArray(bFirst, sKey);
 
-            fsTarget.Write(bFCF, 0, bFCF.Length);             
+            fsTarget.Write(bConverted, 0, bConverted.Length);             
 
             // write other part if file is bigger than 8388614 Byte
             if (bReadMore)
